@@ -1,7 +1,41 @@
+using Galmeria.Phoenix.Configuration.ComponentConfiguration;
+
 namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
 {
     internal class ProfileComparer
     {
+        public ProfileComparer(BasicPersonalProfile previousProfile, BasicPersonalProfile newProfile, IQueryComponentConfiguration componentConfiguration)
+        {
+            this.OriginalAgeInMonths = previousProfile.AgeInMonths;
+            this.OriginalGender = previousProfile.Gender;
+            this.WasChild = Helper.IsChild(previousProfile.AgeInMonths);
+            this.AgeChange = previousProfile.AgeInMonths != newProfile.AgeInMonths;
+            this.AdultToChildAgeChange = Helper.IsAdult(previousProfile.AgeInMonths) && Helper.IsChild(newProfile.AgeInMonths);
+            this.GenderChange = previousProfile.Gender != newProfile.Gender;
+
+            var languageChange = previousProfile.LanguageCode != newProfile.LanguageCode;
+            if (languageChange)
+            {
+                this.LanguageTonalityChanged = LanguageHelper.GetTonality(componentConfiguration, previousProfile.LanguageCode) != LanguageHelper.GetTonality(componentConfiguration, newProfile.LanguageCode);
+                this.LanguageIsoGroupChanged = LanguageHelper.GetIsoGroupForLanguage(componentConfiguration, previousProfile.LanguageCode) != LanguageHelper.GetIsoGroupForLanguage(componentConfiguration, newProfile.LanguageCode);
+                this.LanguageChangedToOrFromJapanese = LanguageHelper.IsJapanese(previousProfile.LanguageCode) != LanguageHelper.IsJapanese(newProfile.LanguageCode);
+            }
+
+            if (previousProfile.Experience != null && newProfile.Experience != null)
+            {
+                this.ExperienceChange = new Sideable<bool>
+                {
+                    Left = previousProfile.Experience.Left != newProfile.Experience.Left,
+                    Right = previousProfile.Experience.Right != newProfile.Experience.Right
+                };
+            }
+
+            this.ProfilesAreEqual = !this.AgeChange && !this.GenderChange && !languageChange
+                && previousProfile.FittingRationale == newProfile.FittingRationale
+                && (previousProfile.Experience == null) == (newProfile.Experience == null)
+                && !this.ExperienceChangedAnySide;
+        }
+
         public bool AgeChange { get; private set; }
 
         public bool AdultToChildAgeChange { get; private set; }

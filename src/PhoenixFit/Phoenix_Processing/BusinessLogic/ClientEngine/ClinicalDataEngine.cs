@@ -171,7 +171,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
             {
                 sessionData.ClientData.ClinicalPatient.PersonalizationRules = newPersonalizationRules;
 
-                if (sessionData.FittingControlState.FittingMode == FittingMode.PediatricFitting)
+                if (comparer != null)
                 {
                     comparer.PersonalizationRuleChanged = true;
                 }
@@ -342,6 +342,12 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
                 if (!rationalesPerHI.Contains(rationaleName)) return false;
             }
             return true;
+        }
+
+        private string GetFallbackRationale(ClientData clientData, HipcConfiguration instrumentId)
+        {
+            var rationalesPerHI = this.variabilityModel.GetVariants(instrumentId, "FVM.FittingRationale");
+            return this.IsChild(clientData) ? rationalesPerHI.FirstOrDefault(DSL50Rationales) : rationalesPerHI.FirstOrDefault();
         }
 
         private bool UpdateRationale(BasicPersonalProfile personalProfile, SessionData sessionData, ProfileComparer comparer)

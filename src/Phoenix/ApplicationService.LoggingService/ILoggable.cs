@@ -1,0 +1,7 @@
+namespace Galmeria.Phoenix.ApplicationService.LoggingService
+{
+    public interface ILoggable
+    {
+        ILogging Logging { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galmeria.Phoenix.BusinessLogic.AudiogramProcessingEngine
+{
+    public interface IAudiogramProcessingEngineService
+    {
+        Spectrum GetPredictedRECD(HipcConfiguration instrumentKey, int ageInMonths, GenderId gender, string rationaleName, RECDMeasurementSetup measurementSetup);
+    }
+}

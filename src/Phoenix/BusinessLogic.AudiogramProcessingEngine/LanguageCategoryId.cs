@@ -1,0 +1,8 @@
+namespace Galmeria.Phoenix.BusinessLogic.AudiogramProcessingEngine
+{
+    public enum LanguageCategoryId
+    {
+        NonTonal,
+        Tonal
+    }
+}

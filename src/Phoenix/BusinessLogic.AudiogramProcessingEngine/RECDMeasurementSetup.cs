@@ -1,0 +1,7 @@
+namespace Galmeria.Phoenix.BusinessLogic.AudiogramProcessingEngine
+{
+    public enum RECDMeasurementSetup
+    {
+        ThirtyPlusCoupler
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galmeria.Phoenix.BusinessLogic.PediatricFittingModeEngine
+{
+    public interface IPediatricFittingModeEngine
+    {
+        void TryToEnterPediatricFittingMode(SessionData sessionData);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galmeria.Phoenix
+{
+    public class ClientData
+    {
+        public ClinicalPatient ClinicalPatient { get; set; }
+    }
+}

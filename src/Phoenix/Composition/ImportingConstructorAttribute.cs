@@ -1,0 +1,9 @@
+using System;
+
+namespace Galmeria.Phoenix.Composition
+{
+    [AttributeUsage(AttributeTargets.Constructor)]
+    public class ImportingConstructorAttribute : Attribute
+    {
+    }
+}

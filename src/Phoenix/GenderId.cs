@@ -1,0 +1,8 @@
+namespace Galmeria.Phoenix
+{
+    public enum GenderId
+    {
+        Female,
+        Male
+    }
+}

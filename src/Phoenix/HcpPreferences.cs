@@ -1,0 +1,9 @@
+namespace Galmeria.Phoenix
+{
+    public class HcpPreferences
+    {
+        public string ChildDefaultRationale { get; set; }
+
+        public string AdultDefaultRationale { get; set; }
+    }
+}

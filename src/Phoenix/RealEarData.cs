@@ -1,0 +1,7 @@
+namespace Galmeria.Phoenix
+{
+    public class RealEarData
+    {
+        public RealEarDataOrigin DataOriginRECD { get; set; }
+    }
+}

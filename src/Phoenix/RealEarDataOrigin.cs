@@ -1,0 +1,8 @@
+namespace Galmeria.Phoenix
+{
+    public enum RealEarDataOrigin
+    {
+        DefaultDataSet,
+        Measurement
+    }
+}

@@ -1,0 +1,6 @@
+namespace Galmeria.Phoenix
+{
+    public class SoftGainRule : PersonalizationRule
+    {
+    }
+}

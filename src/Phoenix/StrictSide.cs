@@ -1,0 +1,8 @@
+namespace Galmeria.Phoenix
+{
+    public enum StrictSide
+    {
+        Left,
+        Right
+    }
+}
