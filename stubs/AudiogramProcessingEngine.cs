@@ -7,7 +7,6 @@ namespace Galmeria.Phoenix.Stubs
 {
     public class AudiogramProcessingEngine : IAudiogramProcessingEngineService
     {
-        // dB at 250, 500, 1000, 2000 and 4000 Hz from the age of five on
         private static readonly double[] GrownUpRecd = { 4.0, 6.0, 9.0, 12.0, 15.0 };
 
         public Spectrum GetPredictedRECD(HipcConfiguration instrumentKey, int ageInMonths, GenderId gender, string rationaleName, RECDMeasurementSetup measurementSetup)
