@@ -334,7 +334,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
         /// Some rationales are adult-only, so need to double check those aren't selected for a child. This is particularly timley when going from persistent session Client Update where
         /// for a child rationale assignment is per HI, but one of them is an adult-only rationale
         /// </summary>
-        private bool IsRationalAvailable(string rationaleName, HipcConfiguration instrumentId)
+        private bool IsRationaleAvailable(string rationaleName, HipcConfiguration instrumentId)
         {
             if (this.variabilityModel.GetVariant("FSVM.FittingRationaleAvailability").Contains("ByModelAndFS"))
             {
@@ -373,7 +373,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
                     }
 
                     // needs to be a variant where adult rationales are restricted to prevent setting an adult rationale for a child. If it's not, fall back to the default.
-                    if (!this.IsRationalAvailable(newRationale, sessionData.InstrumentSelection.Value(side).InstrumentKey))
+                    if (!this.IsRationaleAvailable(newRationale, sessionData.InstrumentSelection.Value(side).InstrumentKey))
                     {
                         newRationale = GetFallbackRationale(sessionData.ClientData, sessionData.InstrumentSelection.Value(side).InstrumentKey);
                     }
