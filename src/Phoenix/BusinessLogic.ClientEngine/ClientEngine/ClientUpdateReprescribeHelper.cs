@@ -162,8 +162,8 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
                 return;
             }
 
-            var isChild = sessionData.ClientData.ClinicalPatient.AgeInMonths;
-            var cause = (wasChild && isChild > originalAge)
+            var currentAge = sessionData.ClientData.ClinicalPatient.AgeInMonths;
+            var cause = (wasChild && currentAge > originalAge)
                 ? ReprescriptionCause.ChildAgeIncreased
                 : ReprescriptionCause.DefaultRealEarDataSet;
             var gender = sessionData.ClientData.ClinicalPatient.Gender;
@@ -186,7 +186,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
 
                     var predictedRECD = audiogramProcessingEngine.GetPredictedRECD(
                         instrumentSelectionData.InstrumentKey,
-                        isChild,
+                        currentAge,
                         gender,
                         rationaleName,
                         RECDMeasurementSetup.ThirtyPlusCoupler);
