@@ -325,7 +325,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
             return new ProfileComparer(oldPersonalProfile, newPersonalProfile, componentConfiguration.Value);
         }
 
-        internal static bool DSL50Rationales(string rationaleName)
+        internal static bool IsDSL50Rationale(string rationaleName)
         {
             return rationaleName == "FVM.FittingRationale.DSL50aAdult" || rationaleName == "FVM.FittingRationale.DSL50aPaed";
         }
@@ -347,7 +347,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
         private string GetFallbackRationale(ClientData clientData, HipcConfiguration instrumentId)
         {
             var rationalesPerHI = this.variabilityModel.GetVariants(instrumentId, "FVM.FittingRationale");
-            return this.IsChild(clientData) ? rationalesPerHI.FirstOrDefault(DSL50Rationales) : rationalesPerHI.FirstOrDefault();
+            return this.IsChild(clientData) ? rationalesPerHI.FirstOrDefault(IsDSL50Rationale) : rationalesPerHI.FirstOrDefault();
         }
 
         private bool UpdateRationale(BasicPersonalProfile personalProfile, SessionData sessionData, ProfileComparer comparer)
