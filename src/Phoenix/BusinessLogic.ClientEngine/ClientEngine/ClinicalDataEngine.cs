@@ -145,7 +145,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
             //first update rationale
             this.UpdateRationale(personalProfile, sessionData, comparer);
 
-            this.IsProfileUpdated(sessionData, personalProfile);
+            this.MarkIfProfileUpdated(sessionData, personalProfile);
 
             var originalAge = clinicalPatient.AgeInMonths;
 
@@ -220,7 +220,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
             return represcriptionCases;
         }
 
-        private void IsProfileUpdated(SessionData sessionData, BasicPersonalProfile personalProfile)
+        private void MarkIfProfileUpdated(SessionData sessionData, BasicPersonalProfile personalProfile)
         {
             if (sessionData is null || personalProfile is null) { return; }
 
