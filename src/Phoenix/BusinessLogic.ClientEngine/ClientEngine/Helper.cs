@@ -80,9 +80,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
             {
                 if (IsChild(ageFromLastSession) && sessionData.ClientData.ClinicalPatient.AgeInMonths > ageFromLastSession)
                 {
-                    var instrumentSelection = sessionData.InstrumentSelection;
-
-                    var strictSides = instrumentSelection?.StrictSides();
+                    var strictSides = sessionData.InstrumentSelection?.StrictSides();
 
                     if (strictSides != null)
                     {
