@@ -20,7 +20,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
         public static string JapaneseCode { get; } = "ja";
 
         public static LanguageCategoryId GetTonality(
-            IQueryComponentConfiguration component,
+            IQueryComponentConfiguration componentConfiguration,
             string languageCode)
         {
             if (PlaceHolderCodeForNoSelection.Equals(languageCode))
@@ -28,7 +28,7 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
                 return LanguageCategoryId.NonTonal;
             }
 
-            var languageElement = GetLanguageElement(component, languageCode);
+            var languageElement = GetLanguageElement(componentConfiguration, languageCode);
             var isoCode = languageElement?.Attribute(IsoCodeAttributeName)?.Value ?? "??";
             var languageEnglishName = languageElement?.Attribute(EnglishNameAttributeName)?.Value ?? "unknown";
             var tonality = languageElement?.Element("Tonality")?.Attribute("KeyRef")?.Value;
