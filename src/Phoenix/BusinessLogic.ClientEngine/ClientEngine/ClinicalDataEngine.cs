@@ -202,8 +202,8 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
             if (represcriptionCases.Any(rc => rc.Cause == ReprescriptionCause.PersonalizationRulesChanged || rc.Cause == ReprescriptionCause.RationaleChanged))
             {
                 //regardless of fitting state, always clear the Reag settings:
-                this.autoFitEngine.RemoveReagCorrection(sessionData, Galmeria.Phoenix.StrictSide.Left);
-                this.autoFitEngine.RemoveReagCorrection(sessionData, Galmeria.Phoenix.StrictSide.Right);
+                this.autoFitEngine.RemoveReagCorrection(sessionData, StrictSide.Left);
+                this.autoFitEngine.RemoveReagCorrection(sessionData, StrictSide.Right);
             }
 
             if (represcriptionCases.Any(rc => rc.Cause == ReprescriptionCause.PersonalizationRulesChanged || rc.Cause == ReprescriptionCause.RealEarDataAdded))
