@@ -8,7 +8,6 @@ namespace Galmeria.Phoenix.BusinessLogic.ClientEngine
     using Configuration.ComponentConfiguration;
     using ApplicationService.LoggingService;
     using BusinessLogic.AudiogramProcessingEngine;
-    using BusinessLogic;
     using BusinessLogic.PrescriptionEngine;
     using PediatricFittingModeEngine = BusinessLogic.PediatricFittingModeEngine;
     using QuestionnairesEngine = BusinessLogic.QuestionnairesEngine;
